@@ -1,0 +1,176 @@
+using System;
+using System.Data;
+using cz.belletix.db;
+using cz.belletix.db.Mapping;
+using cz.belletix.log;
+
+
+namespace cz.belletix.isor.BaseObjects
+{
+	[Table("ID_ROLETYPE","IDROLETYPE")]
+	public class baseRoleType : baseObject
+	{
+		private string mCode;
+		private string mName;
+		private long mIdRoleTypeGroup;
+		
+		public baseRoleType(DBLib DB, string codeLanguage) : base(DB,codeLanguage)
+		{
+		}
+		
+		public baseRoleType(DBLib DB, string codeLanguage, long iD0) : base(DB,codeLanguage,iD0)
+		{
+		}
+
+		protected override void setMyEntity()
+		{
+			mEntity = "ID_ROLETYPE";
+		}
+
+		public override bool Load(long iD)
+		{
+			bool result;
+			// Name is not a mapped column. It is read separately through GetObjectName, and only
+			// after the row has loaded.
+			result = base.Load(iD);
+			if(result)
+				mName = GetObjectName();
+			return result;
+		}
+		
+		public override long Save(bool saveAlways, long iDUser)
+		{
+			if (!mIsChanged && !saveAlways)
+				return 0;
+			
+			bool loc_Transact = DB.BeginTransaction();
+			try
+			{
+				mID = base.Save(saveAlways, iDUser);
+				// SetName needs the stored ID, so it runs after base.Save and inside the same
+				// transaction. The row and its name therefore commit or roll back together.
+				if ( mID > 0)
+				{
+					SetName(Name, iDUser);
+				}
+				if ( loc_Transact )
+				{
+					DB.CommitTransaction();
+				}
+				mIsChanged = false;
+				SetLog("Uložení RoleType", iDUser, "", ID);
+				return ID;
+			}
+			catch( Exception ex)
+			{
+				try
+				{
+					DB.RollbackTransaction();
+				}
+				catch
+				{}
+				mLastError = ex;
+				return -1001L;
+			}
+		}
+		
+		/// <summary>
+		/// Returns -1 when no role type, or more than one, has this code in the group.
+		/// </summary>
+		public static long GetIdRoleTypeByCodeAndGroup(DBLib DB, string codeRoleType, long idRoleTypeGroup)
+		{
+			string strSQL = @"SELECT IDRoleType FROM ID_RoleType t
+							WHERE t.CODE = @CODE AND t.IDROLETYPEGROUP = @IDGROUP";
+			ParameterCollection pars = new ParameterCollection(DB);
+			pars.AddString("CODE", codeRoleType);
+			pars.AddLong("IDGROUP", idRoleTypeGroup);
+			DataTable dt = DB.GetDataTable(strSQL, pars);
+			if(dt.Rows.Count == 1)
+				return Convert.ToInt64(dt.Rows[0]["IDRoleType"].ToString());
+			
+			return -1;
+		}
+		
+		/// <summary>
+		/// Creates a link of the given role type between id0 and id1 unless an existing one is
+		/// found first.
+		/// </summary>
+		public static long AddRelationShipRole(DBLib DB, long id0, long id1, string codeRoleType,
+		                                       long idRoleTypeGroup, long idUser, bool ignoreExistRelation)
+		{
+			System.Data.DataTable dt = new System.Data.DataTable();
+			// With ignoreExistRelation set, dt stays empty and a new link is always created, even
+			// if an identical one already exists.
+			if(!ignoreExistRelation)
+			{
+				string strSQL = "SELECT * FROM ID_RELATIONSHIPROLE WHERE  IDROLETYPE = (SELECT IDROLETYPE FROM ID_ROLETYPE WHERE CODE = @ROLETYPECODE) AND ID0 = @ID0 AND ID1 = @ID1";
+				ParameterCollection pars = new ParameterCollection(DB);
+				pars.AddString("ROLETYPECODE", codeRoleType);
+				pars.AddLong("ID0", id0);
+				pars.AddLong("ID1", id1);
+				
+				dt = DB.GetDataTable(strSQL, pars);
+			}
+			
+			if(dt.Rows.Count == 0)
+			{
+				//Vytvoříme RelationShip a vrátíme jeho ID
+				baseRelationship baseRelationship;
+				baseRelationship = new baseRelationship(DB, "CZ");
+				baseRelationship.Id0 = id0;
+				baseRelationship.Id1 = id1;
+				baseRelationship.IdRoleType = GetIdRoleTypeByCodeAndGroup(DB, codeRoleType, idRoleTypeGroup);
+				// New links start now and get a far-future ValidTo, so the validity filters in
+				// baseRelationship.Load match them.
+				baseRelationship.ValidFrom = DateTime.Now;
+				baseRelationship.ValidTo = new DateTime(2999, 1, 1);
+				
+				return baseRelationship.MinusCheck(baseRelationship.Save(idUser));
+			}
+			else
+				return Convert.ToInt64(dt.Rows[0]["IDROLETYPE"]);
+		}		
+		
+		[Column()]
+		public string Code
+		{
+			get
+			{
+				return mCode;
+			}
+			set
+			{
+				mIsChanged = mIsChanged || (value != mCode);
+				mCode = value;
+			}
+		}
+
+
+		public string Name
+		{
+			get
+			{
+				return mName;
+			}
+			set
+			{
+				mIsChanged = mIsChanged || (value != mName);
+				mName = value;
+			}
+		}
+
+		[Column()]
+		public long IdRoleTypeGroup
+		{
+			get
+			{
+				return mIdRoleTypeGroup;
+			}
+			set
+			{
+				mIsChanged = mIsChanged || (value != mIdRoleTypeGroup);
+				mIdRoleTypeGroup = value;
+			}
+		}
+	}
+}
