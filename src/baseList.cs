@@ -61,7 +61,7 @@ namespace cz.belletix.isor.BaseObjects
 				// is not checked, so a failed name write still commits.
 				if (mID > 0)
 				{
-					bool setNameRet = SetName(Name, iDUser);
+					long setNameRet = SetName(Name, iDUser);
 				}
 
 				// CommitTransaction runs only when BeginTransaction returned true here, leaving an
