@@ -489,9 +489,6 @@ namespace cz.belletix.isor.BaseObjects
 			}
 			else
 			{
-				// The loaded bpV is replaced with a fresh, unloaded instance. The new value is
-				// written to that object, not to the loaded record.
-				bpV = new basePropertyValue(DB, CodeLanguage);
 				baseProperty p = new baseProperty(DB, CodeLanguage);
 				if (!p.Load(baseProperty.GetIdPropertyByCode(DB, propertyCode)))
 				{
@@ -569,8 +566,8 @@ namespace cz.belletix.isor.BaseObjects
 			basePropertyValue bpV = new basePropertyValue(DB, CodeLanguage);
 			if (bpV.SetIdProperty(propertyCode) > 0)
 			{
-				// Loads by bpV.ID, which is whatever SetIdProperty left in the object's ID.
-				bpV.Load(bpV.ID);
+				// Loads this object's own value of the property.
+				bpV.Load(ID, propertyCode);
 				bpV.ValidTo = DateTime.Now.AddSeconds(-1);
 				MinusCheck(bpV.Save());
 				return bpV.ID;

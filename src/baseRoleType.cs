@@ -128,7 +128,7 @@ namespace cz.belletix.isor.BaseObjects
 				return baseRelationship.MinusCheck(baseRelationship.Save(idUser));
 			}
 			else
-				return Convert.ToInt64(dt.Rows[0]["IDROLETYPE"]);
+				return Convert.ToInt64(dt.Rows[0]["IDRELATIONSHIPROLE"]);
 		}		
 		
 		[Column()]

@@ -73,6 +73,18 @@ namespace cz.belletix.isor.BaseObjects.Tests
 			return item;
 		}
 
+		public static baseProperty NewProperty(string dataType)
+		{
+			baseProperty property = new baseProperty(DB, "CZ");
+			property.Code = Code("PROP");
+			property.Name = "Vlastnost " + property.Code;
+			property.DataType = dataType;
+			property.ValidFrom = DateTime.Now;
+			property.ValidTo = ValidTo;
+			property.MinusCheck(property.Save());
+			return property;
+		}
+
 		/// <summary>
 		/// A new code-list item, loaded, to hold names, states, values and relationships.
 		/// </summary>
