@@ -11,12 +11,13 @@ namespace cz.belletix.db
 	/// </summary>
 	public class ParameterCollection
 	{
-		private DBLib mDB;
 		private Dictionary<string, object> mValues = new Dictionary<string, object>();
 
+		/// <summary>
+		/// The parameters of a command of that connection.
+		/// </summary>
 		public ParameterCollection(DBLib db)
 		{
-			mDB = db;
 		}
 
 		public void AddLong(string name, long value)
