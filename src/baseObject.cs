@@ -159,9 +159,10 @@ namespace cz.belletix.isor.BaseObjects
 		/// <returns></returns>
 		public virtual bool Load(long iD)
 		{
-			// The record is loaded before mID is set. LoadRecord therefore sees the old mID, not
-			// iD. mIsLoaded is set whenever LoadRecord returns, because its result is not checked.
-			DB.LoadRecord(this, iD);
+			// The record is loaded before mID is set. When LoadRecord finds no row, false is
+			// returned and the ID and IsLoaded stay as they were.
+			if (!DB.LoadRecord(this, iD))
+				return false;
 			mIsLoaded = true;
 			mID = iD;
 			// Only the class named exactly "basePropertyValue" skips LoadValues. A property value
@@ -183,8 +184,8 @@ namespace cz.belletix.isor.BaseObjects
 		/// <returns></returns>
 		public bool Reload(long iD)
 		{
-			// The iD argument is ignored and the current ID is reloaded. Because Load always
-			// returns true, BoolCheck here is given true.
+			// The iD argument is ignored and the current ID is reloaded. BoolCheck is given
+			// false when its row is gone.
 			return BoolCheck(this.Load(this.ID));
 		}
 
@@ -437,9 +438,8 @@ namespace cz.belletix.isor.BaseObjects
 		{
 			try {
 				baseRelationship r = new baseRelationship(DB, CodeLanguage);
-				// The Load result is not checked, so Save runs even when no matching relationship
-				// was found.
-				r.Load(id0, id1, idRoleType, false);
+				if (!r.Load(id0, id1, idRoleType, false))
+					return -1;
 				r.ValidTo = DateTime.Now.AddSeconds(-1);
 
 				return MinusCheck(r.Save());
@@ -566,8 +566,9 @@ namespace cz.belletix.isor.BaseObjects
 			basePropertyValue bpV = new basePropertyValue(DB, CodeLanguage);
 			if (bpV.SetIdProperty(propertyCode) > 0)
 			{
-				// Loads this object's own value of the property.
-				bpV.Load(ID, propertyCode);
+				// Loads this object's own value of the property; without one, nothing is ended.
+				if (!bpV.Load(ID, propertyCode))
+					return -1;
 				bpV.ValidTo = DateTime.Now.AddSeconds(-1);
 				MinusCheck(bpV.Save());
 				return bpV.ID;
@@ -786,11 +787,6 @@ namespace cz.belletix.isor.BaseObjects
 						return bOS.ID;
 					}
 
-					//Ukonci se stavajici stav
-					bOS.ValidTo = DateTime.Now.AddSeconds(-1);
-					// The old state is saved as ended before the new code is checked. An unknown
-					// code then throws and leaves the object with no current state.
-					MinusCheck(bOS.Save());
 					baseObjectState bOS2 = new baseObjectState(DB, CodeLanguage);
 					bOS2.ValidFrom = DateTime.Now;
 					bOS2.ValidTo = new DateTime(2999, 1, 1);
@@ -799,6 +795,9 @@ namespace cz.belletix.isor.BaseObjects
 					// below takes the group code as an argument.
 					bOS2.IdStateType = baseList.GetIdByCode(DB, stateCode, baseListGroup.GetListGroupByCode(DB, "STATES"));
 					if (bOS2.IdStateType > 0) {
+						//Ukonci se stavajici stav
+						bOS.ValidTo = DateTime.Now.AddSeconds(-1);
+						MinusCheck(bOS.Save());
 						MinusCheck(bOS2.Save());
 						return bOS2.ID;
 					}
@@ -843,15 +842,15 @@ namespace cz.belletix.isor.BaseObjects
 						return bOS.ID;
 					}
 
-					//Ukonci se stavajici stav
-					bOS.ValidTo = DateTime.Now.AddSeconds(-1);
-					MinusCheck(bOS.Save());
 					baseObjectState bOS2 = new baseObjectState(DB, CodeLanguage);
 					bOS2.ValidFrom = DateTime.Now;
 					bOS2.ValidTo = new DateTime(2999, 1, 1);
 					bOS2.Id0 = ID;
 					bOS2.IdStateType = baseList.GetIdByCode(DB, stateCode, baseListGroup.GetListGroupByCode(DB, stateGroupCode));
 					if (bOS2.IdStateType > 0) {
+						//Ukonci se stavajici stav
+						bOS.ValidTo = DateTime.Now.AddSeconds(-1);
+						MinusCheck(bOS.Save());
 						MinusCheck(bOS2.Save());
 						return bOS2.ID;
 					}
@@ -1199,8 +1198,8 @@ namespace cz.belletix.isor.BaseObjects
 
 		/// <summary>
 		/// Nulls are replaced in place by sentinel values: an empty string, or MinValue for dates
-		/// and numbers. Other column types get a zero byte, which fails for types that cannot take
-		/// a byte.
+		/// and numbers, an empty array for byte arrays. Other column types get a zero byte, which
+		/// fails for types that cannot take a byte.
 		/// </summary>
 		public void ReplaceDBNulls(System.Data.DataTable dt)
 		{
@@ -1228,6 +1227,9 @@ namespace cz.belletix.isor.BaseObjects
 						else if (dr.Table.Columns[i].DataType.Name == "Char")
 							dr[i] = char.MinValue;
 
+						else if (dr.Table.Columns[i].DataType.Name == "Byte[]")
+							dr[i] = new byte[0];
+
 						else //Bliner
 							dr[i] = (byte)'\0' ;
 					}
@@ -1249,12 +1251,10 @@ namespace cz.belletix.isor.BaseObjects
 
 			StringBuilder sb = new StringBuilder();
 			bool added = false;
-			int id;
+			long id;
 
 			foreach (long l in ids) {
-				// Each long is cast to int. An ID above Int32.MaxValue wraps, for example
-				// 2147483648 becomes -2147483648.
-				id = (int) l;
+				id = l;
 				added = true;
 				sb.Append("'").Append(id).Append("', ");
 			}

@@ -28,9 +28,21 @@ namespace cz.belletix.isor.BaseObjects.Tests
 		}
 
 		[Fact]
+		public void ReplaceDBNullsGivesAnEmptyBlobToAStringValue()
+		{
+			string code = TestDb.NewProperty("S").Code;
+			baseList obj = TestDb.NewObject();
+			obj.SetValue(code, "modrá", 0);
+
+			DataTable values = new baseList(TestDb.DB, "CZ", obj.ID).GetPropertyValues();
+			obj.ReplaceDBNulls(values);
+			Assert.Equal(new byte[0], values.Rows[0]["BlobValue"]);
+		}
+
+		[Fact]
 		public void IdListStringQuotesEachId()
 		{
-			Assert.Equal("'5', '7'", baseObject.GetIdListStringOfInt64(new long[] { 5, 7 }));
+			Assert.Equal("'5', '3000000000'", baseObject.GetIdListStringOfInt64(new long[] { 5, 3000000000 }));
 			Assert.Equal("", baseObject.GetIdListStringOfInt64(new long[0]));
 		}
 	}

@@ -60,6 +60,9 @@ namespace cz.belletix.isor.BaseObjects.Tests
 			ValueHolder obj = new ValueHolder(TestDb.DB, "CZ", TestDb.NewObject().ID);
 			Assert.False(obj.ExistValue(code));
 			Assert.False(basePropertyValue.ExistPropertyValueForObject(TestDb.DB, obj.ID, code));
+			long rows = TestDb.Count("PROPERTYVALUE");
+			Assert.Equal(-1, obj.End(code));
+			Assert.Equal(rows, TestDb.Count("PROPERTYVALUE"));
 			long id = obj.SetValue(code, "modrá", 0);
 
 			ValueHolder loaded = new ValueHolder(TestDb.DB, "CZ", obj.ID);

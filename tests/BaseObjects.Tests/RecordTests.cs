@@ -25,6 +25,16 @@ namespace cz.belletix.isor.BaseObjects.Tests
 		}
 
 		[Fact]
+		public void LoadOfAMissingIdReturnsFalseAndKeepsTheRecord()
+		{
+			baseList item = TestDb.NewObject();
+			Assert.False(item.Load(999999999999));
+			Assert.True(item.IsLoaded);
+			Assert.NotEqual(999999999999, item.ID);
+			Assert.False(new baseLanguage(TestDb.DB, "CZ").Load("NO-SUCH"));
+		}
+
+		[Fact]
 		public void SetForceIDSavesUnderTheChosenID()
 		{
 			baseName name = new baseName(TestDb.DB, "CZ");

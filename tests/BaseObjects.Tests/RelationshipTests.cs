@@ -66,6 +66,9 @@ namespace cz.belletix.isor.BaseObjects.Tests
 			Assert.NotEqual(id, again);
 			Assert.Equal(again, owner.EndRelationship(owner.ID, owned.ID, mRoleType.ID));
 			Assert.False(r.Load(owner.ID, owned.ID, mRoleType.ID, false));
+			long rows = TestDb.Count("ID_RELATIONSHIPROLE");
+			Assert.Equal(-1, owner.EndRelationship(owner.ID, owned.ID, mRoleType.ID));
+			Assert.Equal(rows, TestDb.Count("ID_RELATIONSHIPROLE"));
 		}
 
 		[Fact]

@@ -40,6 +40,7 @@ namespace cz.belletix.isor.BaseObjects.Tests
 			Assert.Equal("CLOSED", obj.GetObjectStateCode());
 			Exception e = Assert.Throws<Exception>(() => obj.SetState("NEW", group.Code));
 			Assert.Equal("Kód stavu NEW není v číselníku " + group.Code, e.Message);
+			Assert.Equal("CLOSED", obj.GetObjectStateCode());
 		}
 
 		[Fact]
@@ -49,6 +50,10 @@ namespace cz.belletix.isor.BaseObjects.Tests
 			Exception e = Assert.Throws<Exception>(() => obj.SetState("NO-SUCH"));
 			Assert.Equal("Kód stavu NO-SUCH není v číselníku", e.Message);
 			Assert.Equal("", obj.GetObjectStateCode());
+
+			obj.SetState("NEW");
+			Assert.Throws<Exception>(() => obj.SetState("NO-SUCH"));
+			Assert.Equal("NEW", obj.GetObjectStateCode());
 		}
 	}
 }

@@ -42,6 +42,14 @@ namespace cz.belletix.isor.BaseObjects.Tests
 		}
 
 		/// <summary>
+		/// The number of rows in a table.
+		/// </summary>
+		public static long Count(string table)
+		{
+			return DB.GetLongResult("SELECT COUNT(*) FROM " + table, new ParameterCollection(DB));
+		}
+
+		/// <summary>
 		/// A code used once in this run.
 		/// </summary>
 		public static string Code(string prefix)
