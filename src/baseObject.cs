@@ -1251,12 +1251,10 @@ namespace cz.belletix.isor.BaseObjects
 
 			StringBuilder sb = new StringBuilder();
 			bool added = false;
-			long id;
 
 			foreach (long l in ids) {
-				id = l;
 				added = true;
-				sb.Append("'").Append(id).Append("', ");
+				sb.Append("'").Append(l).Append("', ");
 			}
 
 			if (!added)

@@ -78,10 +78,10 @@ namespace cz.belletix.isor.BaseObjects.Tests
 		}
 
 		[Fact]
-		public void LoadOfAMissingLanguageDoesNotThrow()
+		public void LoadOfAMissingLanguageReturnsFalse()
 		{
 			baseLanguage language = new baseLanguage(TestDb.DB, "CZ");
-			language.Load("NO-SUCH");
+			Assert.False(language.Load("NO-SUCH"));
 			Assert.Null(language.Code);
 		}
 	}

@@ -31,7 +31,6 @@ namespace cz.belletix.isor.BaseObjects.Tests
 			Assert.False(item.Load(999999999999));
 			Assert.True(item.IsLoaded);
 			Assert.NotEqual(999999999999, item.ID);
-			Assert.False(new baseLanguage(TestDb.DB, "CZ").Load("NO-SUCH"));
 		}
 
 		[Fact]
