@@ -59,7 +59,7 @@ namespace cz.belletix.isor.BaseObjects
 			}
 			catch(Exception ex)
 			{
-				try{DB.RollbackTransaction();}catch{}
+				try{if(startTransaction) DB.RollbackTransaction();}catch{}
 				mLastError = ex;
 
 				// Every failure comes back as -1001, and the exception is kept in mLastError.

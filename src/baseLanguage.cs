@@ -84,7 +84,7 @@ namespace cz.belletix.isor.BaseObjects
 			}
 			catch(Exception ex)
 			{
-				try{DB.RollbackTransaction();}catch{}
+				try{if(startTransaction) DB.RollbackTransaction();}catch{}
 				mLastError = ex;
 
 				return -1001;

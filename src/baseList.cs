@@ -74,7 +74,7 @@ namespace cz.belletix.isor.BaseObjects
 			}
 			catch (Exception ex)
 			{
-				try { DB.RollbackTransaction(); } catch { }
+				try { if (startTransaction) DB.RollbackTransaction(); } catch { }
 				mLastError = ex;
 
 				// Any exception, including one from SetName, returns -1001 and is kept in

@@ -91,7 +91,7 @@ namespace cz.belletix.isor.BaseObjects
 				// Any rollback error is swallowed so the original exception is the one kept and
 				// the -1001 code is still returned.
 				try
-				{ DB.RollbackTransaction(); }
+				{ if (lTransactionIsInitiated) DB.RollbackTransaction(); }
 				catch
 				{ /* nothing */ }
 
@@ -224,7 +224,7 @@ namespace cz.belletix.isor.BaseObjects
 			catch
 			{
 				try
-				{ DB.RollbackTransaction(); }
+				{ if (isTransStarted) DB.RollbackTransaction(); }
 				catch
 				{ /* nothing */ }
 

@@ -22,7 +22,7 @@ namespace cz.belletix.isor.BaseObjects
 		protected bool mIsLoaded;
 		protected bool mIsChanged;
 		protected bool mIsIDForced;
-		protected Hashtable mValues;
+		protected Hashtable mValues = new Hashtable();
 		protected long mIdPlace;
 
 		#endregion
@@ -460,7 +460,7 @@ namespace cz.belletix.isor.BaseObjects
 		/// <returns></returns>
 		public basePropertyValue GetValue(string propertyCode)
 		{
-			// mValues is null until LoadValues runs, for example on a new object or a
+			// mValues is empty until LoadValues runs, for example on a new object or a
 			// basePropertyValue. In that case null is returned, not an exception.
 			if (mValues != null && mValues.Contains(propertyCode))
 			{
@@ -496,8 +496,7 @@ namespace cz.belletix.isor.BaseObjects
 				}
 				SetValueObject(bpV, p.DataType, value);
 				MinusCheck(bpV.Save());
-				// This call updates the in-memory map as well as the database. It needs mValues to
-				// be non-null, which requires LoadValues to have run.
+				// This call updates the in-memory map as well as the database.
 				if (GetValue(propertyCode) == null)
 				{
 					mValues.Add(propertyCode, bpV);
@@ -620,7 +619,6 @@ namespace cz.belletix.isor.BaseObjects
 		/// <returns></returns>
 		public bool ExistValue(string propertyCode)
 		{
-			// Throws when mValues is null, unlike GetValue, which returns null in that case.
 			return mValues.ContainsKey(propertyCode);
 		}
 
@@ -748,13 +746,12 @@ namespace cz.belletix.isor.BaseObjects
 				if (currentName > 0) {
 					oON.IdName = currentName;
 					oON.ValidTo = new DateTime(2999, 1, 1);
+					oON.ValidFrom = DateTime.Now;
 				}
 				else { //bude se mazat přiřazení objektu se jménem
-					// Ending sets ValidTo one second in the past. ValidFrom is then still set to
-					// now below, so the ended link has ValidFrom later than ValidTo.
+					// Ending sets ValidTo one second in the past and keeps ValidFrom.
 					oON.ValidTo = DateTime.Now.AddSeconds(-1);
 				}
-				oON.ValidFrom = DateTime.Now;
 				oON.IdPlace = idPlace;
 				baseException.MinusCheck(oON.Save(idUser), oON);
 			}
@@ -1269,7 +1266,7 @@ namespace cz.belletix.isor.BaseObjects
 			string sql = @"SELECT t.*, pr.code, pr.datatype
                         FROM Propertyvalue t 
                         JOIN Property pr ON (pr.idproperty = t.idproperty)
-                        WHERE SYSDATE BETWEEN t.VALIDFROM AND t.VALIDTO AND  t.ID0 IN (" + GetIdListStringOfInt64(IdObject) + @")";
+                        WHERE SYSDATE BETWEEN t.VALIDFROM AND t.VALIDTO AND  t.ID0 IN (" + (IdObject.Length == 0 ? "NULL" : GetIdListStringOfInt64(IdObject)) + @")";
 
 			DataTable dt = db.GetDataTable(sql, null);
 

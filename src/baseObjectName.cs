@@ -136,7 +136,7 @@ namespace cz.belletix.isor.BaseObjects
             catch (Exception e)
             {
                 try
-                { DB.RollbackTransaction(); }
+                { if (lTransactionIsInitiated) DB.RollbackTransaction(); }
                 catch
                 { /* nothing */ }
 

@@ -253,7 +253,7 @@ namespace cz.belletix.isor.BaseObjects
 			{
 				try
 				{
-					this.DB.RollbackTransaction();
+					if (loc_Transact) this.DB.RollbackTransaction();
 				}
 				catch
 				{

@@ -65,7 +65,7 @@ namespace cz.belletix.isor.BaseObjects
 			{
 				try
 				{
-					DB.RollbackTransaction();
+					if (loc_Transact) DB.RollbackTransaction();
 				}
 				catch
 				{}
@@ -103,11 +103,12 @@ namespace cz.belletix.isor.BaseObjects
 			// if an identical one already exists.
 			if(!ignoreExistRelation)
 			{
-				string strSQL = "SELECT * FROM ID_RELATIONSHIPROLE WHERE  IDROLETYPE = (SELECT IDROLETYPE FROM ID_ROLETYPE WHERE CODE = @ROLETYPECODE) AND ID0 = @ID0 AND ID1 = @ID1";
+				string strSQL = "SELECT * FROM ID_RELATIONSHIPROLE WHERE  IDROLETYPE = (SELECT IDROLETYPE FROM ID_ROLETYPE WHERE CODE = @ROLETYPECODE AND IDROLETYPEGROUP = @IDGROUP) AND ID0 = @ID0 AND ID1 = @ID1";
 				ParameterCollection pars = new ParameterCollection(DB);
 				pars.AddString("ROLETYPECODE", codeRoleType);
 				pars.AddLong("ID0", id0);
 				pars.AddLong("ID1", id1);
+				pars.AddLong("IDGROUP", idRoleTypeGroup);
 				
 				dt = DB.GetDataTable(strSQL, pars);
 			}

@@ -51,7 +51,8 @@ namespace cz.belletix.isor.BaseObjects
 			{
 				mID = base.Save(saveAlways, iDUser);
 				// SetName needs the stored ID. It runs in the same transaction, so an exception
-				// while writing the name rolls the group row back as well.
+				// while writing the name rolls the group row back as well when this call opened
+				// the transaction.
 				if (mID > 0)
 				{
 					SetName(Name, iDUser);
@@ -68,7 +69,7 @@ namespace cz.belletix.isor.BaseObjects
 			{
 				try
 				{
-					DB.RollbackTransaction();
+					if (loc_Transact) DB.RollbackTransaction();
 				}
 				catch
 				{}

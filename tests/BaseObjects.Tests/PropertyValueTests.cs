@@ -74,10 +74,22 @@ namespace cz.belletix.isor.BaseObjects.Tests
 			Assert.Equal(id, value.ID);
 			Assert.True(basePropertyValue.ExistPropertyValueForObject(TestDb.DB, obj.ID, code));
 			Assert.Single(baseObject.GetObjectsPropertyValues(TestDb.DB, new long[] { obj.ID }).Rows);
+			Assert.Empty(baseObject.GetObjectsPropertyValues(TestDb.DB, new long[0]).Rows);
 
 			Assert.Equal(id, loaded.End(code));
 			Assert.Null(new baseList(TestDb.DB, "CZ", obj.ID).GetValue(code));
 			Assert.Empty(baseObject.GetObjectsPropertyValues(TestDb.DB, new long[] { obj.ID }).Rows);
+		}
+
+		[Fact]
+		public void ValueIsSetOnAnObjectThatWasNeverLoaded()
+		{
+			string code = TestDb.NewProperty("S").Code;
+			baseList obj = TestDb.NewList(TestDb.IdObjects, TestDb.Code("NEW"));
+
+			long id = obj.SetValue(code, "modrá", 0);
+			Assert.Equal(id, obj.GetValue(code).ID);
+			Assert.Equal("modrá", new baseList(TestDb.DB, "CZ", obj.ID).GetValue(code).StringValue);
 		}
 
 		[Fact]

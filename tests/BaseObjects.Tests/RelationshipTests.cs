@@ -76,11 +76,33 @@ namespace cz.belletix.isor.BaseObjects.Tests
 		{
 			long id0 = TestDb.NewObject().ID;
 			long id1 = TestDb.NewObject().ID;
+			baseRoleTypeGroup other = new baseRoleTypeGroup(TestDb.DB, "CZ");
+			other.Code = TestDb.Code("RTG");
+			other.MinusCheck(other.Save());
+			baseRoleType sameCode = new baseRoleType(TestDb.DB, "CZ");
+			sameCode.Code = mRoleType.Code;
+			sameCode.IdRoleTypeGroup = other.ID;
+			sameCode.MinusCheck(sameCode.Save());
 
 			long id = baseRoleType.AddRelationShipRole(TestDb.DB, id0, id1, mRoleType.Code, mGroup.ID, 0, false);
 			Assert.Equal(id, baseRoleType.AddRelationShipRole(TestDb.DB, id0, id1, mRoleType.Code, mGroup.ID, 0, false));
 			Assert.Equal(id0, new baseRelationship(TestDb.DB, "CZ", id).Id0);
 			Assert.NotEqual(id, baseRoleType.AddRelationShipRole(TestDb.DB, id0, id1, mRoleType.Code, mGroup.ID, 0, true));
+			long inOther = baseRoleType.AddRelationShipRole(TestDb.DB, id0, id1, mRoleType.Code, other.ID, 0, false);
+			Assert.Equal(sameCode.ID, new baseRelationship(TestDb.DB, "CZ", inOther).IdRoleType);
+		}
+
+		[Fact]
+		public void FailedSaveInACallersTransactionLeavesItOpen()
+		{
+			Assert.True(TestDb.DB.BeginTransaction());
+			long id = TestDb.NewList(TestDb.IdObjects, TestDb.Code("TRN")).ID;
+			baseRoleTypeGroup group = new baseRoleTypeGroup(TestDb.DB, "CZ");
+			group.Name = "Bez kódu";
+			Assert.Equal(-1001, group.Save());
+			TestDb.DB.CommitTransaction();
+
+			Assert.True(new baseList(TestDb.DB, "CZ").Load(id));
 		}
 
 		[Fact]
