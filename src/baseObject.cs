@@ -578,10 +578,10 @@ namespace cz.belletix.isor.BaseObjects
 		/// <summary>
 		/// 
 		/// </summary>
-		/// <param name="mValue"></param>
+		/// <param name="propertyValue"></param>
 		/// <param name="propertyType"></param>
 		/// <param name="value"></param>
-		public void SetValueObject(basePropertyValue mValue, string propertyType, object value)
+		public void SetValueObject(basePropertyValue propertyValue, string propertyType, object value)
 		{
 
 			// The type codes come from the property's DataType. An unknown code throws, so new
@@ -590,22 +590,22 @@ namespace cz.belletix.isor.BaseObjects
 			switch (propertyType)
 			{
 				case "S":
-					mValue.StringValue = value.ToString();
+					propertyValue.StringValue = value.ToString();
 					break;
 				case "T":
-					mValue.TextValue = value.ToString();
+					propertyValue.TextValue = value.ToString();
 					break;
 				case "N":
-					mValue.NumberValue = Convert.ToDecimal(value);
+					propertyValue.NumberValue = Convert.ToDecimal(value);
 					break;
 				case "D":
-					mValue.DateValue = Convert.ToDateTime(value);
+					propertyValue.DateValue = Convert.ToDateTime(value);
 					break;
 				case "B":
-					mValue.BlobValue = (byte[])value;
+					propertyValue.BlobValue = (byte[])value;
 					break;
 				case "L":
-					mValue.IdList = Convert.ToInt64(value);
+					propertyValue.IdList = Convert.ToInt64(value);
 					break;
 				default:
 					throw new Exception(string.Format("Nenalezen type ({0})", propertyType));
@@ -631,10 +631,10 @@ namespace cz.belletix.isor.BaseObjects
 			List<string> list = new List<string>();
 			if (mValues != null)
 			{
-				System.Collections.IEnumerator key = mValues.Keys.GetEnumerator();
-				while (key.MoveNext())
+				System.Collections.IEnumerator keyEnumerator = mValues.Keys.GetEnumerator();
+				while (keyEnumerator.MoveNext())
 				{
-					list.Add(key.Current.ToString());
+					list.Add(keyEnumerator.Current.ToString());
 				}
 			}
 			return list;
@@ -1285,14 +1285,14 @@ namespace cz.belletix.isor.BaseObjects
 			retVal.Columns.Add(new DataColumn("IdList",typeof(long)));
 			if (this.mValues != null) 
 			{
-				IDictionaryEnumerator myi = this.mValues.GetEnumerator(); 
-				while(myi.MoveNext()) 
+				IDictionaryEnumerator valueEnumerator = this.mValues.GetEnumerator(); 
+				while(valueEnumerator.MoveNext()) 
 				{
 					DataRow row = retVal.NewRow();
-					row["Code"] = myi.Key.ToString();
+					row["Code"] = valueEnumerator.Key.ToString();
 					// The cast gives null for a non-basePropertyValue entry, and the member access
 					// below would then throw.
-					basePropertyValue obj = myi.Value as basePropertyValue;
+					basePropertyValue obj = valueEnumerator.Value as basePropertyValue;
 
 					if (obj.NumberValue.HasValue) {
 						row["NumberValue"] = obj.NumberValue.Value;

@@ -233,13 +233,13 @@ namespace cz.belletix.isor.BaseObjects
 			{
 				return 0L;
 			}
-			bool loc_Transact = this.DB.BeginTransaction();
+			bool lTransactionIsInitiated = this.DB.BeginTransaction();
 			try
 			{
 				this.mID = base.Save(saveAlways, iDUser);
 				// Commit only if BeginTransaction returned true in this call. Otherwise the
 				// transaction is left open here.
-				if (loc_Transact)
+				if (lTransactionIsInitiated)
 				{
 					this.DB.CommitTransaction();
 				}
@@ -253,7 +253,7 @@ namespace cz.belletix.isor.BaseObjects
 			{
 				try
 				{
-					if (loc_Transact) this.DB.RollbackTransaction();
+					if (lTransactionIsInitiated) this.DB.RollbackTransaction();
 				}
 				catch
 				{

@@ -43,7 +43,7 @@ namespace cz.belletix.isor.BaseObjects
 			if (!mIsChanged && !saveAlways)
 				return 0;
 			
-			bool loc_Transact = DB.BeginTransaction();
+			bool lTransactionIsInitiated = DB.BeginTransaction();
 			try
 			{
 				mID = base.Save(saveAlways, iDUser);
@@ -53,7 +53,7 @@ namespace cz.belletix.isor.BaseObjects
 				{
 					SetName(Name, iDUser);
 				}
-				if ( loc_Transact )
+				if ( lTransactionIsInitiated )
 				{
 					DB.CommitTransaction();
 				}
@@ -65,7 +65,7 @@ namespace cz.belletix.isor.BaseObjects
 			{
 				try
 				{
-					if (loc_Transact) DB.RollbackTransaction();
+					if (lTransactionIsInitiated) DB.RollbackTransaction();
 				}
 				catch
 				{}
@@ -116,17 +116,16 @@ namespace cz.belletix.isor.BaseObjects
 			if(dt.Rows.Count == 0)
 			{
 				//Vytvoříme RelationShip a vrátíme jeho ID
-				baseRelationship baseRelationship;
-				baseRelationship = new baseRelationship(DB, "CZ");
-				baseRelationship.Id0 = id0;
-				baseRelationship.Id1 = id1;
-				baseRelationship.IdRoleType = GetIdRoleTypeByCodeAndGroup(DB, codeRoleType, idRoleTypeGroup);
+				baseRelationship relationship = new baseRelationship(DB, "CZ");
+				relationship.Id0 = id0;
+				relationship.Id1 = id1;
+				relationship.IdRoleType = GetIdRoleTypeByCodeAndGroup(DB, codeRoleType, idRoleTypeGroup);
 				// New links start now and get a far-future ValidTo, so the validity filters in
 				// baseRelationship.Load match them.
-				baseRelationship.ValidFrom = DateTime.Now;
-				baseRelationship.ValidTo = new DateTime(2999, 1, 1);
+				relationship.ValidFrom = DateTime.Now;
+				relationship.ValidTo = new DateTime(2999, 1, 1);
 				
-				return baseRelationship.MinusCheck(baseRelationship.Save(idUser));
+				return relationship.MinusCheck(relationship.Save(idUser));
 			}
 			else
 				return Convert.ToInt64(dt.Rows[0]["IDRELATIONSHIPROLE"]);

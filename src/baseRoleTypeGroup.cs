@@ -46,7 +46,7 @@ namespace cz.belletix.isor.BaseObjects
 			if (!mIsChanged && !saveAlways)
 				return 0;
 
-			bool loc_Transact = DB.BeginTransaction();
+			bool lTransactionIsInitiated = DB.BeginTransaction();
 			try
 			{
 				mID = base.Save(saveAlways, iDUser);
@@ -57,7 +57,7 @@ namespace cz.belletix.isor.BaseObjects
 				{
 					SetName(Name, iDUser);
 				}
-				if (loc_Transact)
+				if (lTransactionIsInitiated)
 				{
 					DB.CommitTransaction();
 				}
@@ -69,7 +69,7 @@ namespace cz.belletix.isor.BaseObjects
 			{
 				try
 				{
-					if (loc_Transact) DB.RollbackTransaction();
+					if (lTransactionIsInitiated) DB.RollbackTransaction();
 				}
 				catch
 				{}
