@@ -61,7 +61,7 @@ namespace cz.belletix.isor.BaseObjects
 				// is not checked, so a failed name write still commits.
 				if (mID > 0)
 				{
-					long setNameRet = SetName(Name, iDUser);
+					SetName(Name, iDUser);
 				}
 
 				// CommitTransaction runs only when BeginTransaction returned true here, leaving an

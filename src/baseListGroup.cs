@@ -64,7 +64,7 @@ namespace cz.belletix.isor.BaseObjects
 				{
 					// The result of SetName is not checked, so a failed name write does not stop
 					// the commit.
-					long setNameRet = SetName(Name, iDUser);
+					SetName(Name, iDUser);
 				}
 				// CommitTransaction runs only when BeginTransaction returned true here.
 				if (startTransaction) DB.CommitTransaction();

@@ -212,9 +212,7 @@ namespace cz.belletix.isor.BaseObjects
 
 				// long.MinValue is passed as the record ID so InsertOrUpdateRecord treats the call
 				// as an insert.
-				long iId = long.MinValue;
-
-				iId = DB.InsertOrUpdateRecord("ID_LOG", "BASELOG", "IDLOG", iId, iPars);
+				long iId = DB.InsertOrUpdateRecord("ID_LOG", "BASELOG", "IDLOG", long.MinValue, iPars);
 
 				if (isTransStarted)
 					DB.CommitTransaction();

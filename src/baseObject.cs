@@ -1247,16 +1247,11 @@ namespace cz.belletix.isor.BaseObjects
 				return String.Empty;
 
 			StringBuilder sb = new StringBuilder();
-			bool added = false;
 
 			foreach (long l in ids) {
-				added = true;
 				sb.Append("'").Append(l).Append("', ");
 			}
 
-			if (!added)
-				return String.Empty;
-	
 			// Removes the trailing ", ". For example, {5, 7} gives "'5', '7'".
 			sb.Remove(sb.Length - 2, 2);
 			return sb.ToString();

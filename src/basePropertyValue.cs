@@ -256,8 +256,7 @@ namespace cz.belletix.isor.BaseObjects
 		/// </summary>
 		public long SetIdProperty(String propertyCode)
 		{
-			long iIdProperty = baseProperty.GetIdPropertyByCode(DB, propertyCode);
-			IdProperty = iIdProperty;
+			IdProperty = baseProperty.GetIdPropertyByCode(DB, propertyCode);
 			return IdProperty;
 		}
 

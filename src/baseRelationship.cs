@@ -112,7 +112,7 @@ namespace cz.belletix.isor.BaseObjects
 			{
 				// Lifted nullable equality: null to null counts as unchanged, and null to a number
 				// or back counts as a change.
-				mIsChanged = mIsChanged || !(value == mNumberValue1);
+				mIsChanged = mIsChanged || (value != mNumberValue1);
 				mNumberValue1 = value;
 			}
 		}
@@ -246,8 +246,8 @@ namespace cz.belletix.isor.BaseObjects
 				// Cleared only after the save and commit succeed, so a failed save keeps the
 				// object marked as changed.
 				this.mIsChanged = false;
-				this.SetLog("Uložení RelationShip", iDUser, "", base.ID);
-				return base.ID;
+				this.SetLog("Uložení RelationShip", iDUser, "", ID);
+				return ID;
 			}
 			catch (Exception exception)
 			{

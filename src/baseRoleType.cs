@@ -29,10 +29,9 @@ namespace cz.belletix.isor.BaseObjects
 
 		public override bool Load(long iD)
 		{
-			bool result;
 			// Name is not a mapped column. It is read separately through GetObjectName, and only
 			// after the row has loaded.
-			result = base.Load(iD);
+			bool result = base.Load(iD);
 			if(result)
 				mName = GetObjectName();
 			return result;

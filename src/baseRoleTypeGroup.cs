@@ -32,10 +32,9 @@ namespace cz.belletix.isor.BaseObjects
 
 		public override bool Load(long iD)
 		{
-			bool result;
 			// Name is not a mapped column. It is fetched through GetObjectName only after a
 			// successful load.
-			result = base.Load(iD);
+			bool result = base.Load(iD);
 			if(result)
 				mName = GetObjectName();
 			return result;
